@@ -122,6 +122,7 @@ public static class Host
 
     /// <summary>
     /// Sets the Rewired action of player 0 to value for frames frames, then to 0 for one more.
+    /// With 0 frames the action stays held while the next commands run, e.g. Run under a walk.
     /// </summary>
     public static void Hold(string action, int frames, float value)
     {
@@ -132,6 +133,10 @@ public static class Host
         }
         Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
         player.SetAction(action, value);
+        if (frames == 0)
+        {
+            return;
+        }
         EngineHost.Frames(frames);
         player.SetAction(action, 0f);
         EngineHost.Frame();

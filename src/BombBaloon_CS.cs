@@ -189,7 +189,7 @@ public class BombBaloon_CS : MonoBehaviour
         baloon.enabled = true;
         baloon.GetComponent<Animator>().SetBool("Explosion", false);
         baloon.GetComponent<Animator>().SetBool("Respawn", true);
-        bomb.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        baloon.GetComponent<Rigidbody2D>().gravityScale = 0f;
     }
 
     public void BombRespawn()

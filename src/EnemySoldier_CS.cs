@@ -452,6 +452,14 @@ public class EnemySoldier_CS : MonoBehaviour
         enemyAnimator.SetBool("death", false);
     }
 
+    /// <summary>
+    /// The death animation has ended: the body is removed.
+    /// </summary>
+    public void DeathEndEvent()
+    {
+        Destroy(gameObject);
+    }
+
     void SetChasingFalse()
     {
         chasing = false;

@@ -109,7 +109,7 @@ public static class LevelObjects
             return go;
         }
 
-        // A child "Anim" whose clip, started with its animator, sends OnAnimationEnd, so
+        // A child "{name}Anim" whose clip, started with its animator, sends OnAnimationEnd, so
         // DestroyOnAnimationEnd_CS removes go.
         void EndsAfter(GameObject go, float length)
         {
@@ -119,7 +119,8 @@ public static class LevelObjects
             anim.AddComponent<DestroyOnAnimationEnd_CS>();
         }
 
-        // An effect root (not in the scene until cloned or activated) that removes itself.
+        // An effect root that removes itself once its animation ends (callers make it a prefab or
+        // deactivate it until needed).
         GameObject Effect(string name, GameObject parent, float length)
         {
             GameObject go = Obj(name, parent, 0f, 0f, Kit.NoRaycast);
@@ -221,7 +222,7 @@ public static class LevelObjects
             Sprite(look, "Soldier");
             Animator animator = look.AddComponent<Animator>();
             animator.AddClip("Attack", 0.5f, "attack", true).AddEvent(0.2f, "AttackShoot").AddEvent(0.45f, "AttackEnd");
-            animator.AddClip("Death", 1f, "death", true).AddEvent(0.1f, "DeathStart");
+            animator.AddClip("Death", 1f, "death", true).AddEvent(0.1f, "DeathStart").AddEvent(0.9f, "DeathEnd");
             look.AddComponent<EnemyAnimationEvent_CS>();
             EnemySoldier_CS soldier = go.AddComponent<EnemySoldier_CS>();
             soldier.destination = Obj(name + "Destination", go, destination, 0f, Kit.Enemy).transform;
@@ -456,9 +457,7 @@ public static class LevelObjects
         Butterfly("Butterfly", 470f, 2f);
         Butterfly("Butterfly2", 472f, 2.5f);
         Obj("CoinCounter", colorMap, 476f, 0f).AddComponent<CoinCounter_CS>();
-        // BoxLines_CS is internal to the game assembly, so AddComponent<T> is called by reflection.
-        System.Type boxLines = typeof(CoinCounter_CS).Assembly.GetType("BoxLines_CS");
-        typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(boxLines).Invoke(Obj("BoxLines", colorMap, 478f, 8f), null);
+        Obj("BoxLines", colorMap, 478f, 8f).AddComponent<BoxLines_CS>();
         GameObject effect = Obj("EffectDemo", colorMap, 480f, 1f, Kit.NoRaycast);
         Sprite(effect, "EffectDemo");
         EndsAfter(effect, 1f);
