@@ -156,8 +156,8 @@ public class EpisodeScrollController_CS : MonoBehaviour
         collectibles.DOFade(1f, shortTimeLapseMove * 0.9f).SetEase(Ease.InOutSine);
         // Fill collectibles
 
-        coinsAmount.text = "" + SaveData_CS.Instance.GetInt("world_" + (selectedShow + 1) + "_" + (1) + "_coins") + "/100";
-        blueprintsAmount.text = "" + SaveData_CS.Instance.GetInt("world_" + (selectedShow + 1) + "_" + (1) + "_blueprints") + "/3";
+        coinsAmount.text = "" + SaveData_CS.Instance.GetInt("world_" + (selectedShow + 1) + "_" + (selectedEpisode + 1) + "_coins") + "/100";
+        blueprintsAmount.text = "" + SaveData_CS.Instance.GetInt("world_" + (selectedShow + 1) + "_" + (selectedEpisode + 1) + "_blueprints") + "/3";
 
         arrows.SetActive(true);
     }
