@@ -220,7 +220,7 @@ public class HUDManager_CS : MonoBehaviour
         pauseMenu.pauseClosed();
         Debug.Log("Test B");
         // Restores the resume highlight so that the menu opens on resume the next time.
-        pauseMenu.setSelected(selectedPause);
+        pauseMenu.setSelected(0);
         Debug.Log("Test C");
     }
 

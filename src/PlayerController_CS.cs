@@ -1419,7 +1419,7 @@ public class PlayerController_CS : MonoBehaviour
             else
             {
                 isColor = true;
-                playerAnimator.SwitchBw();
+                playerAnimator.SwitchColor();
             }
 
             Invoke("StartTvNoise", 0.75f);
