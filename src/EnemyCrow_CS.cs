@@ -197,7 +197,7 @@ public class EnemyCrow_CS : MonoBehaviour {
                 Invoke("AttackStart", 1.2f);
             }
 
-            if (!IsInvoking("attackEnd")) {
+            if (!IsInvoking("AttackEnd")) {
                 Invoke("AttackEnd", 1.85f);
             }
 

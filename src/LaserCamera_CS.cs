@@ -168,7 +168,7 @@ public class LaserCamera_CS : MonoBehaviour {
 						// On the very first arrival at the left edge the camera flips immediately
 						// instead of pausing.
 						firstStart = false;
-						ChangeDirectionLeft();
+						ChangeDirectionRight();
 					}
 				}
 			}
