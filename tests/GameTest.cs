@@ -65,6 +65,11 @@ public abstract class GameTest : IDisposable
         return Lines.Any(line => line.Contains(text));
     }
 
+    protected int Count(string text)
+    {
+        return Lines.Count(line => line.Contains(text));
+    }
+
     /// <summary>
     /// Reads a script's private state, e.g. Field&lt;int&gt;(player, "lifeAvailable").
     /// </summary>

@@ -11,11 +11,6 @@ public class HomeTests : GameTest
     private const string Horizontal = "Move Horizontal";
     private const string Select = "[sound] Play_fx_home_select";
 
-    private int Count(string text)
-    {
-        return Lines.Count(line => line.Contains(text));
-    }
-
     private Vector2 Slot(string name)
     {
         return Get<RectTransform>(name).anchoredPosition;

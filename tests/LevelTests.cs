@@ -59,11 +59,6 @@ public class LevelTests : GameTest
         return Get<Image>("BlueprintIcon" + i).sprite.name;
     }
 
-    private int Count(string text)
-    {
-        return Lines.Count(line => line.Contains(text));
-    }
-
     private static bool Saved(string key)
     {
         return SaveData_CS.Instance.GetBool(key);

@@ -10,11 +10,6 @@ public class MenuTests : GameTest
 {
     private const string Down = "Move Vertical";
 
-    private int Count(string text)
-    {
-        return Lines.Count(line => line.Contains(text));
-    }
-
     /// <summary>
     /// Checks that only the entry named selected is red and bold, the others white and regular.
     /// </summary>

@@ -45,11 +45,6 @@ public class ObjectTests : GameTest
         return Find(name).transform.position.y;
     }
 
-    private int Count(string text)
-    {
-        return Lines.Count(line => line.Contains(text));
-    }
-
     /// <summary>
     /// Runs frames until done holds (at most max frames); true when it does.
     /// </summary>

@@ -57,6 +57,18 @@ public static class Kit
         info.SetValue(target, value);
     }
 
+    /// <summary>
+    /// A box collider of size (w, h) at offset (ox, oy).
+    /// </summary>
+    public static BoxCollider2D Box(GameObject go, float w, float h, float ox, float oy, bool trigger)
+    {
+        BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(w, h);
+        box.offset = new Vector2(ox, oy);
+        box.isTrigger = trigger;
+        return box;
+    }
+
     public static Sprite Sprite(string name)
     {
         return new Sprite(name);

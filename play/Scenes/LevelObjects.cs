@@ -73,15 +73,6 @@ public static class LevelObjects
             return sr;
         }
 
-        BoxCollider2D Box(GameObject go, float w, float h, float ox, float oy, bool trigger)
-        {
-            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(w, h);
-            box.offset = new Vector2(ox, oy);
-            box.isTrigger = trigger;
-            return box;
-        }
-
         Rigidbody2D Body(GameObject go, float gravity, bool kinematic)
         {
             Rigidbody2D body = go.AddComponent<Rigidbody2D>();
@@ -104,7 +95,7 @@ public static class LevelObjects
         {
             GameObject go = Obj(name, colorMap, (x0 + x1) / 2f, (y0 + y1) / 2f, layer);
             go.tag = tag;
-            Box(go, x1 - x0, y1 - y0, 0f, 0f, trigger);
+            Kit.Box(go, x1 - x0, y1 - y0, 0f, 0f, trigger);
             Sprite(go, name);
             return go;
         }
@@ -144,7 +135,7 @@ public static class LevelObjects
         // The soldier's bullet keeps its local position in the soldier as the muzzle offset.
         GameObject bulletObject = Obj("SoldierBullet", null, -0.6f, 0.35f, IgnoreRaycast);
         Body(bulletObject, 0f, false);
-        Box(bulletObject, 0.3f, 0.12f, 0f, 0f, true);
+        Kit.Box(bulletObject, 0.3f, 0.12f, 0f, 0f, true);
         Sprite(bulletObject, "SoldierBullet");
         SoldierBullet_CS soldierBullet = bulletObject.AddComponent<SoldierBullet_CS>();
         bulletObject.SetActive(false);
@@ -156,7 +147,7 @@ public static class LevelObjects
             GameObject go = Obj(name, parent, x, 0f);
             GameObject blade = Obj(name + "Blade", go, 0f, 0f, Kit.Damage);
             Sprite(blade, "Spike", -5);
-            Box(blade, 0.3f, 0.6f, 0f, 0.3f, true);
+            Kit.Box(blade, 0.3f, 0.6f, 0f, 0.3f, true);
             Spike_CS spike = go.AddComponent<Spike_CS>();
             spike.spike = blade.transform;
             spike.startDelay = delay;
@@ -176,7 +167,7 @@ public static class LevelObjects
         ladderColliderObject.tag = "Ladder";
         ladderColliderObject.transform.localScale = new Vector3(1f, 5f, 1f);
         LadderCreator_CS ladderCreator = ladder.AddComponent<LadderCreator_CS>();
-        ladderCreator.ladderCollider = Box(ladderColliderObject, 0.8f, 1f, 0f, 0.5f, true);
+        ladderCreator.ladderCollider = Kit.Box(ladderColliderObject, 0.8f, 1f, 0f, 0.5f, true);
         ladderCreator.ladderHight = 5;
         // The template rung is inactive, so a refresh (which removes the active rungs) keeps it.
         GameObject rung = Obj("Rung", ladder, 0f, 0f, Kit.NoRaycast);
@@ -195,7 +186,7 @@ public static class LevelObjects
             GameObject go = Obj(name, colorMap, x, y);
             go.tag = "Box";
             Sprite(go, breakable ? "BoxBreakable" : "Box");
-            Box(go, 1f, 1f, 0f, 0f, false);
+            Kit.Box(go, 1f, 1f, 0f, 0f, false);
             Body(go, 2f, false);
             Box_CS box = go.AddComponent<Box_CS>();
             box.breakable = breakable;
@@ -217,7 +208,7 @@ public static class LevelObjects
         {
             GameObject go = Obj(name, soldiers, x, y, Kit.Enemy);
             Body(go, 0f, true);
-            Box(go, 0.8f, 1.6f, 0f, 0f, true);
+            Kit.Box(go, 0.8f, 1.6f, 0f, 0f, true);
             GameObject look = Obj(name + "Sprite", go, 0f, 0f, Kit.Enemy);
             Sprite(look, "Soldier");
             Animator animator = look.AddComponent<Animator>();
@@ -249,7 +240,7 @@ public static class LevelObjects
             GameObject root = Group(name + "Root");
             GameObject go = Obj(name, root, x, y, Kit.Enemy);
             Body(go, 0f, false);
-            Box(go, 0.8f, 0.6f, 0f, 0f, true);
+            Kit.Box(go, 0.8f, 0.6f, 0f, 0f, true);
             go.AddComponent<Animator>();
             GameObject look = Obj(name + "Sprite", go, 0f, 0f, Kit.Enemy);
             Sprite(look, "Crow");
@@ -275,7 +266,7 @@ public static class LevelObjects
             Sprite(web, "SpiderWeb", -1);
             GameObject body = Obj(name + "Body", root, 0f, 0f, Kit.Enemy);
             Sprite(body, "Spider");
-            Box(body, 0.6f, 0.5f, 0f, 0f, true);
+            Kit.Box(body, 0.6f, 0.5f, 0f, 0f, true);
             Body(body, 0f, false);
             Animator animator = body.AddComponent<Animator>();
             animator.AddClip("Land", 0.3f, "Fallen", true).AddEvent(0.25f, "EndAnim");
@@ -297,13 +288,13 @@ public static class LevelObjects
         // ---- J22 tentacle and laser camera ----
         GameObject tentacle = Obj("Tentacle", colorMap, 270f, 0.75f, Kit.NoRaycast);
         Sprite(tentacle, "Tentacle");
-        Box(tentacle, 0.6f, 1.5f, 0f, 0f, true);
+        Kit.Box(tentacle, 0.6f, 1.5f, 0f, 0f, true);
         tentacle.AddComponent<Animator>().AddClip("Attack", 0.4f, "Attack", true).AddEvent(0.35f, "AttackEnd");
         tentacle.AddComponent<Tentacle_CS>();
 
         Block("CameraLedge", 282f, 286f, 4.75f, 5f, "Ground");
         GameObject laserObject = Obj("LaserCamera", colorMap, 290f, 6f);
-        Box(laserObject, 1f, 0.8f, 0f, 0f, false);
+        Kit.Box(laserObject, 1f, 0.8f, 0f, 0f, false);
         GameObject cameraLook = Obj("LaserCameraSprite", laserObject, 0f, 0f);
         Sprite(cameraLook, "LaserCamera");
         cameraLook.AddComponent<Animator>();
@@ -336,11 +327,11 @@ public static class LevelObjects
         GameObject platformTop = Obj("SpikePlatformTop", spikePlatform, 0f, 0.15f);
         platformTop.tag = "Ground";
         Sprite(platformTop, "SpikePlatform");
-        Box(platformTop, 3f, 0.3f, 0f, 0f, false);
+        Kit.Box(platformTop, 3f, 0.3f, 0f, 0f, false);
         platformTop.AddComponent<PlatformEffector2D>();
         GameObject platformSpikes = Obj("SpikePlatformSpikes", spikePlatform, 0f, -0.2f, Kit.Damage);
         Sprite(platformSpikes, "SpikePlatformSpikes");
-        Box(platformSpikes, 3f, 0.2f, 0f, 0f, true);
+        Kit.Box(platformSpikes, 3f, 0.2f, 0f, 0f, true);
         PlatformSpike_CS platformSpike = spikePlatform.AddComponent<PlatformSpike_CS>();
         platformSpike.rotationStartDelay = 1f;
         GameObject rails = Obj("SpikePlatformRails", colorMap, 332f, 2.5f);
@@ -360,11 +351,11 @@ public static class LevelObjects
         // it, inside the body, so its bottom is put on the ground before the rays reach into it.
         // The sprite's trigger reaches 0.05 lower, so it touches the ground it lands on.
         GameObject stalactiteObject = Obj("Stalactite", colorMap, 350f, 5f, Kit.Damage);
-        Box(stalactiteObject, 0.8f, 1f, 0f, 0f, true);
+        Kit.Box(stalactiteObject, 0.8f, 1f, 0f, 0f, true);
         Body(stalactiteObject, 0f, true);
         GameObject stalactiteLook = Obj("StalactiteSprite", stalactiteObject, 0f, 0f, Kit.Damage);
         Sprite(stalactiteLook, "Stalactite");
-        Box(stalactiteLook, 0.5f, 0.9f, 0f, -0.1f, true);
+        Kit.Box(stalactiteLook, 0.5f, 0.9f, 0f, -0.1f, true);
         stalactiteLook.AddComponent<Animator>();
         stalactiteLook.AddComponent<StalactiteSprite_CS>().platform = stalactiteObject.transform;
         Stalactite_CS stalactite = stalactiteObject.AddComponent<Stalactite_CS>();
@@ -429,7 +420,7 @@ public static class LevelObjects
 
         GameObject breakable = Obj("TileBreakable", colorMap, 420f, 2f);
         breakable.tag = "Ground";
-        Box(breakable, 2f, 0.5f, 0f, -0.25f, false);
+        Kit.Box(breakable, 2f, 0.5f, 0f, -0.25f, false);
         TileBreakable_CS tileBreakable = breakable.AddComponent<TileBreakable_CS>();
         tileBreakable.tiles = Obj("TileBreakableTiles", breakable, 0f, -0.25f);
         Sprite(tileBreakable.tiles, "Tiles");

@@ -57,21 +57,12 @@ public static class LevelScene
             return sr;
         }
 
-        BoxCollider2D Box(GameObject go, float w, float h, float ox, float oy, bool trigger)
-        {
-            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-            box.size = new Vector2(w, h);
-            box.offset = new Vector2(ox, oy);
-            box.isTrigger = trigger;
-            return box;
-        }
-
         // A solid block spanning [x0, x1] x [y0, y1] with the given tag.
         GameObject Solid(string name, GameObject parent, float x0, float x1, float y0, float y1, string tag)
         {
             GameObject go = Kit.Obj(name, parent, (x0 + x1) / 2f, (y0 + y1) / 2f);
             go.tag = tag;
-            Box(go, x1 - x0, y1 - y0, 0f, 0f, false);
+            Kit.Box(go, x1 - x0, y1 - y0, 0f, 0f, false);
             Sprite(go, name);
             return go;
         }
@@ -108,7 +99,7 @@ public static class LevelScene
             go.tag = tag;
             go.layer = Kit.NoRaycast;
             Sprite(go, tag);
-            Box(go, 0.6f, 0.6f, 0f, 0f, true);
+            Kit.Box(go, 0.6f, 0.6f, 0f, 0f, true);
             particles = Effect(name + "Particles", go, 0.5f, true).transform;
             return go;
         }
@@ -119,7 +110,7 @@ public static class LevelScene
             GameObject go = Kit.Obj("Checkpoint" + index, parent, x, 0f);
             go.tag = "Checkpoint";
             go.layer = Kit.Checkpoint;
-            Box(go, 1.2f, 2f, 0.6f, 1f, true);
+            Kit.Box(go, 1.2f, 2f, 0.6f, 1f, true);
             go.AddComponent<Checkpoint_CS>().index = index;
             GameObject anim = Kit.Obj("Checkpoint" + index + "Anim", go, 0f, 1f);
             anim.layer = Kit.Checkpoint;
@@ -179,7 +170,7 @@ public static class LevelScene
 
         GameObject tutorialObject = Kit.Obj("Tutorial0", root, -10f, 0f);
         tutorialObject.layer = Kit.NoRaycast;
-        Box(tutorialObject, 1f, 3f, 0f, 1.5f, true);
+        Kit.Box(tutorialObject, 1f, 3f, 0f, 1.5f, true);
         TutorialStarter_CS tutorial = tutorialObject.AddComponent<TutorialStarter_CS>();
         tutorial.idx = 0;
         tutorial.cicero = new int[] { 0, 1 };
@@ -192,7 +183,7 @@ public static class LevelScene
 
         GameObject damage = Kit.Obj("DamageArea", colorMap, -5.5f, 0f);
         damage.layer = Kit.Damage;
-        Box(damage, 5f, 1f, 0f, 0.5f, true);
+        Kit.Box(damage, 5f, 1f, 0f, 0.5f, true);
         Sprite(damage, "DamageArea");
 
         float[] coinX = { 3f, 4f, 5f, 28f, 43f };
@@ -232,7 +223,7 @@ public static class LevelScene
         GameObject endTv = Kit.Obj("EndTv", root, 70f, 1f);
         endTv.tag = "EndTv";
         endTv.layer = Kit.NoRaycast;
-        Box(endTv, 1f, 2f, 0f, 0f, true);
+        Kit.Box(endTv, 1f, 2f, 0f, 0f, true);
         Sprite(endTv, "EndTv");
         GameObject vortex = Kit.Obj("Vortex", endTv, 0f, 0f);
         Sprite(vortex, "Vortex");
@@ -270,7 +261,7 @@ public static class LevelScene
         Rigidbody2D body = player.AddComponent<Rigidbody2D>();
         body.gravityScale = 4f;
         body.constraints = RigidbodyConstraints2D.FreezeRotation;
-        Box(player, 0.6f, 1.5f, 0f, 0f, false);
+        Kit.Box(player, 0.6f, 1.5f, 0f, 0f, false);
         PlayerController_CS controller = player.AddComponent<PlayerController_CS>();
         PlayerAnimator_CS animator = player.AddComponent<PlayerAnimator_CS>();
 
