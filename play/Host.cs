@@ -373,60 +373,32 @@ public static class Host
     }
 
     /// <summary>
-    /// The active scene objects in hierarchy order (the trees of the active roots, inactive
-    /// children included); with inactive, then the inactive objects of other trees the scene's
-    /// scripts refer to (an inactive root, such as a map an activator holds, is found that way).
+    /// The scene objects in hierarchy order: the trees of the active roots (inactive children
+    /// included), and with inactive the trees of the inactive roots too (such as a map not shown).
     /// </summary>
     public static List<GameObject> AllObjects(bool inactive = false)
     {
         List<GameObject> all = new List<GameObject>();
         HashSet<Transform> roots = new HashSet<Transform>();
-        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>(inactive))
         {
             if (roots.Add(t.root))
             {
-                AddTree(t.root, all, true);
-            }
-        }
-        if (!inactive)
-        {
-            return all;
-        }
-        BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-        for (int i = 0; i < all.Count; i++)
-        {
-            foreach (MonoBehaviour script in all[i].GetComponents<MonoBehaviour>())
-            {
-                foreach (FieldInfo field in script.GetType().GetFields(flags))
-                {
-                    object value = field.GetValue(script);
-                    foreach (object item in value is Array array ? array : new[] { value })
-                    {
-                        Transform t = item is GameObject go && go != null ? go.transform
-                            : item is Component c && c != null ? c.transform : null;
-                        if (t != null && roots.Add(t.root))
-                        {
-                            AddTree(t.root, all, false);
-                        }
-                    }
-                }
+                AddTree(t.root, all);
             }
         }
         return all;
     }
 
     /// <summary>
-    /// Adds t and its children, or only the inactive ones of them (prefab assets stay out).
+    /// Adds t and all its children.
     /// </summary>
-    private static void AddTree(Transform t, List<GameObject> all, bool active)
+    private static void AddTree(Transform t, List<GameObject> all)
     {
-        if (active || !t.gameObject.activeInHierarchy)
-        {
-            all.Add(t.gameObject);
-        }
+        all.Add(t.gameObject);
         for (int i = 0; i < t.childCount; i++)
         {
-            AddTree(t.GetChild(i), all, active);
+            AddTree(t.GetChild(i), all);
         }
     }
 

@@ -123,10 +123,16 @@ namespace UnityEngine
         /// <summary>Every component (or GameObject) of type T on active scene objects, in creation order; prefabs are skipped.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
+            return FindObjectsOfType<T>(false);
+        }
+
+        /// <summary>The same, with the inactive scene objects too when includeInactive.</summary>
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
             List<T> result = new List<T>();
             foreach (GameObject go in EngineHost.LiveObjects())
             {
-                if (!go.activeInHierarchy)
+                if (!includeInactive && !go.activeInHierarchy)
                 {
                     continue;
                 }
