@@ -77,18 +77,7 @@ namespace UnityEngine
         /// <summary>The Rigidbody2D on this object or its nearest parent that has one, else null.</summary>
         public Rigidbody2D attachedRigidbody
         {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    Rigidbody2D body = t.GetComponent<Rigidbody2D>();
-                    if (body != null)
-                    {
-                        return body;
-                    }
-                }
-                return null;
-            }
+            get { return GetComponentInParent<Rigidbody2D>(); }
         }
 
         /// <summary>The world box of the collider.</summary>
