@@ -293,8 +293,8 @@ public static class Host
     }
 
     /// <summary>
-    /// One line: name, active state, world position (and anchored position, scale when not 1),
-    /// then the visible state of each component.
+    /// One line: name, active state, world position (and anchored position, scale when not 1,
+    /// z rotation when not 0), then the visible state of each component.
     /// </summary>
     public static string Describe(GameObject go)
     {
@@ -309,6 +309,10 @@ public static class Host
         if (t.localScale != Vector3.one)
         {
             s.Append(" scale=").Append(V(t.localScale));
+        }
+        if (t.eulerAngles.z != 0f)
+        {
+            s.Append(" rot=").Append(F(t.eulerAngles.z));
         }
         foreach (Component c in go.GetComponents<Component>())
         {
@@ -328,6 +332,10 @@ public static class Host
             else if (c is SpriteRenderer sr)
             {
                 s.Append(" sprite=").Append(N(sr.sprite)).Append(" color=").Append(C(sr.color)).Append(" flipX=").Append(sr.flipX);
+                if (sr.sortingOrder != 0)
+                {
+                    s.Append(" order=").Append(sr.sortingOrder);
+                }
             }
             else if (c is CanvasGroup group)
             {

@@ -182,6 +182,7 @@ public class BombBaloon_CS : MonoBehaviour
         baloon.GetComponent<BaloonCollision_CS>().Respawn();
         baloonRespawn();
         BombRespawn();
+        fallen = false;
     }
 
     public void baloonRespawn()

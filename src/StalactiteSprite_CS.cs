@@ -39,7 +39,7 @@ public class StalactiteSprite_CS : MonoBehaviour
 		if (other.gameObject.layer == LayerMask.NameToLayer ("Enemy") || other.gameObject.tag == "Box") {
 			// Any Hit receiver on the target gets the impact position; targets without one are
 			// skipped.
-			other.SendMessage ("Hit", transform.position, SendMessageOptions.DontRequireReceiver);
+			other.SendMessage ("Hit", (Vector2)transform.position, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

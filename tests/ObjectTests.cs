@@ -493,6 +493,16 @@ public class ObjectTests : GameTest
     }
 
     [Fact]
+    public void J24_Stalactite_FallsOnAnEnemyBelow_AndKillsIt()
+    {
+        // Put there at the start, the patrolling soldier walks left under the stalactite.
+        Start("Level1_1");
+        Find("SoldierDeathTrap").transform.position = new Vector3(353f, 0.85f, 0f);
+        Assert.True(Until(() => Printed("Play_fx_stalactite_fall (Stalactite)"), 60));
+        Assert.True(Until(() => Printed("Play_fx_soldier_death (SoldierDeathTrap)"), 60));
+    }
+
+    [Fact]
     public void BombBaloon_DropsOnThePlayerBelowAndExplodes_RespawnsStillInPlaceOrGoes()
     {
         Level();
@@ -524,6 +534,11 @@ public class ObjectTests : GameTest
         Assert.Equal(Vector2.zero, Get<Rigidbody2D>("BombBaloonRespawnBaloon").velocity);
         Assert.True(Get<CircleCollider2D>("BombBaloonRespawnBomb").enabled);
         Assert.False(Get<Animator>("BombBaloonRespawnBomb").GetBool("Explosion"));
+
+        // Armed again: it drops its bomb on a player below.
+        Go(369f);
+        Frames(10);
+        Assert.Equal(2, Count("Play_fx_bomb_fall (BombBaloonRespawnBomb)"));
     }
 
     [Fact]

@@ -480,7 +480,6 @@ public static class LevelScene
         Picture("PauseBackground", pauseObject, 0f, 0f, new Color(0f, 0f, 0f, 0.6f));
         pause.resumeText = MenuScenes.Label("ResumeText", pauseObject, 0f, 50f, "RESUME", MenuScenes.Red, bold);
         pause.homeText = MenuScenes.Label("HomeText", pauseObject, 0f, -50f, "HOME", Color.white, normal);
-        pause.kickstarterText = MenuScenes.Label("KickstarterText", pauseObject, 0f, -150f, "KICKSTARTER", Color.white, normal);
         pause.fadeDuration = 0.3f;
         hud.pauseMenu = pause;
 
