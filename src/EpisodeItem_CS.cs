@@ -1,20 +1,14 @@
 using UnityEngine;
-using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
-/// One episode of the Home carousel: its name in each show, whether it is unlocked, and its
-/// background tinted grey or white to show its selection state.
+/// One episode of the Home carousel: a ShowItem_CS, tinted the same way to show its selection
+/// state, with its name in each show and whether it is unlocked.
 /// </summary>
-public class EpisodeItem_CS : MonoBehaviour
+public class EpisodeItem_CS : ShowItem_CS
 {
-    public int idx;
     public string[] episodeNames;
-    public Image bg;
 
     private bool unlocked;
-    private bool first = true;
-    public float shortTimeLapseMove = 0.2f;
 
     /// <summary>
     /// The first episode is always open; episode idx opens once episode idx - 1 of the same show
@@ -28,21 +22,5 @@ public class EpisodeItem_CS : MonoBehaviour
     public bool getUnlocked()
     {
         return unlocked;
-    }
-
-    public void setSelected(bool selected)
-    {
-        // The first call applies the colour at once, later ones fade as ShowItem_CS does.
-        float duration = first ? 0.0f : shortTimeLapseMove * 0.9f;
-        first = false;
-
-        if (!selected)
-        {
-            bg.DOColor(new Color32(120, 120, 120, 255), duration).SetEase(Ease.OutCirc);
-        }
-        else
-        {
-            bg.DOColor(new Color32(255, 255, 255, 255), duration).SetEase(Ease.OutCirc);
-        }
     }
 }
