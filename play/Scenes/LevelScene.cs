@@ -141,10 +141,9 @@ public static class LevelScene
         levelController.playerId = 0;
 
         // ---- Camera ----
-        GameObject cameraObject = Kit.Obj("Main Camera");
-        cameraObject.tag = "MainCamera";
+        Camera camera = MenuScenes.Camera();
+        GameObject cameraObject = camera.gameObject;
         cameraObject.transform.position = new Vector3(0.618f, 4.758f, -10f);
-        Camera camera = cameraObject.AddComponent<Camera>();
         camera.backgroundColor = new Color(0.55f, 0.8f, 0.95f, 1f);
         CameraSmoothFollowPlayer_CS follow = cameraObject.AddComponent<CameraSmoothFollowPlayer_CS>();
         follow.shadow = Sprite(Kit.Obj("Shadow", cameraObject, 0f, 0f), "Shadow");

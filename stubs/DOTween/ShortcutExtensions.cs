@@ -140,18 +140,8 @@ namespace DG.Tweening
             });
         }
 
-        /// <summary>Tweens an image's alpha.</summary>
-        public static Tweener DOFade(this Image target, float endValue, float duration)
-        {
-            return Make(target, duration, () =>
-            {
-                Color from = target.color;
-                return k => target.color = WithAlpha(target.color, Lerp(from.a, endValue, k));
-            });
-        }
-
-        /// <summary>Tweens a text's alpha.</summary>
-        public static Tweener DOFade(this Text target, float endValue, float duration)
+        /// <summary>Tweens an image's or a text's alpha.</summary>
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             return Make(target, duration, () =>
             {

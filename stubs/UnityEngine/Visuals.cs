@@ -118,7 +118,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A camera: background colour and size. Camera.main is the active camera tagged "MainCamera".</summary>
+    /// <summary>A camera: its background colour. Camera.main is the active camera tagged "MainCamera".</summary>
     public class Camera : Behaviour
     {
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);

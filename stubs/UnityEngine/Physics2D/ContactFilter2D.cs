@@ -23,7 +23,7 @@ namespace UnityEngine
         /// <summary>True when the collider passes the filter.</summary>
         internal bool Keeps(Collider2D collider)
         {
-            return !useLayerMask || (((int)layerMask >> collider.gameObject.layer) & 1) != 0;
+            return !useLayerMask || Physics2D.OnMask(collider, layerMask);
         }
     }
 }

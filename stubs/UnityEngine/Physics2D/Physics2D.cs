@@ -22,9 +22,9 @@ namespace UnityEngine
                 return best;
             }
             Vector2 way = new Vector2(direction.x / length, direction.y / length);
-            foreach (Collider2D collider in Object.FindObjectsOfType<Collider2D>())
+            foreach (Collider2D collider in World.Live())
             {
-                if (!OnMask(collider, layerMask) || !World.IsLive(collider))
+                if (!OnMask(collider, layerMask))
                 {
                     continue;
                 }
@@ -82,7 +82,7 @@ namespace UnityEngine
             return count;
         }
 
-        private static bool OnMask(Collider2D collider, int layerMask)
+        internal static bool OnMask(Collider2D collider, int layerMask)
         {
             return ((layerMask >> collider.gameObject.layer) & 1) != 0;
         }
