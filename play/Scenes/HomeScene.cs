@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public static class HomeScene
 {
     private static readonly Color Clear = new Color(1f, 1f, 1f, 0f);
-    private static readonly Color ClearRed = new Color(235f / 255f, 33f / 255f, 46f / 255f, 0f);
+    private static readonly Color ClearRed = new Color(MenuScenes.Red.r, MenuScenes.Red.g, MenuScenes.Red.b, 0f);
 
     private static readonly string[] ShowNames = { "SHOW 1", "SHOW 2", "SHOP" };
     private static readonly string[] ShopTitles = { "BURP", "BURP AREA", "SWORD", "PETRIFY", "EXTRA HEART", "EXTRA BEER" };
