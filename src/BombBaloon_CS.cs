@@ -120,12 +120,12 @@ public class BombBaloon_CS : MonoBehaviour
                     {
                         // Enemies and boxes receive Hit with the explosion position, and a target
                         // without a Hit method is skipped without an error.
-                        hits[i].SendMessage("Hit", (Vector2)transform.position, SendMessageOptions.DontRequireReceiver);
+                        hits[i].SendMessage("Hit", (Vector2)bomb.transform.position, SendMessageOptions.DontRequireReceiver);
                     }
 
                     if (hits[i].gameObject.tag == "Player")
                     {
-                        hits[i].transform.GetComponent<PlayerController_CS>().HitPos(transform.position);
+                        hits[i].transform.GetComponent<PlayerController_CS>().HitPos(bomb.transform.position);
                     }
                 }
             }

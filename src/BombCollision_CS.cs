@@ -67,6 +67,7 @@ public class BombCollision_CS : MonoBehaviour
     public void Respawn()
     {
         exploded = false;
+        falling = false;
         transform.localPosition = startPos;
     }
 }

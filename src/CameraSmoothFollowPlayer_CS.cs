@@ -183,13 +183,12 @@ public class CameraSmoothFollowPlayer_CS : MonoBehaviour
         }
         else
         {
-            // Until SetPlayer runs, the camera looks for an object named "Player" every step;
-            // playerBody is not set on this path.
+            // Until SetPlayer runs, the camera looks for an object named "Player" every step and
+            // sets itself up on it as SetPlayer does.
             GameObject newPlayerController = GameObject.Find("Player");
             if (newPlayerController != null)
             {
-                playerController = newPlayerController.GetComponent<PlayerController_CS>();
-                playerTransform = playerController.transform;
+                SetPlayer(newPlayerController.GetComponent<PlayerController_CS>());
             }
         }
     }

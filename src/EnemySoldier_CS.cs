@@ -185,15 +185,14 @@ public class EnemySoldier_CS : MonoBehaviour
         {
             if (playerController != null && playerController.IsDeath())
             {
-                // The flags are cleared before they are read, so the idle sound in the following
-                // check never plays.
-                enemyAnimator.SetBool("run", false);
-                enemyAnimator.SetBool("walk", false);
+                // A walking or running enemy plays the idle sound once, as it stops.
                 if (enemyAnimator.GetBool("run") == true || enemyAnimator.GetBool("walk") == true)
                 {
                     SoundManager_CS.Instance.SetRTPCValue("player_distance", 10, this.gameObject);
                     SoundManager_CS.Instance.PostEvent(soundIdle, this.gameObject);
                 }
+                enemyAnimator.SetBool("run", false);
+                enemyAnimator.SetBool("walk", false);
                 enemyBody.velocity = new Vector2(0, 0);
             }
             else

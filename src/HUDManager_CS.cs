@@ -50,8 +50,7 @@ public class HUDManager_CS : MonoBehaviour
     void Start()
     {
         searchPlayer();
-
-        level = FindObjectOfType<LevelController_CS>();
+        searchLevel();
     }
 
     // Update is called once per frame
@@ -61,9 +60,8 @@ public class HUDManager_CS : MonoBehaviour
         // is zeroed.
         timeElapsed += Time.unscaledDeltaTime;
 
-        // level is only found in Start. If no LevelController_CS is present, this throws every
-        // frame.
-        if (level.IsPause())
+        // Until searchLevel finds the LevelController_CS there is no pause to navigate.
+        if (level != null && level.IsPause())
         {
             moveVector.y = player.GetAxis("Move Vertical");
 
@@ -144,6 +142,17 @@ public class HUDManager_CS : MonoBehaviour
         healthMan.setPlayer(playerController);
         wifiMan.setPlayer(playerController);
         powerMan.setPlayer(playerController);
+    }
+
+    void searchLevel()
+    {
+        level = FindObjectOfType<LevelController_CS>();
+
+        if (level == null)
+        {
+            // Retries once a second, as PauseMenu_CS and PowerManager_CS do.
+            Invoke("searchLevel", 1f);
+        }
     }
 
     public void setHealth(int hp)

@@ -146,7 +146,7 @@ public class PlayerAnimator_CS : MonoBehaviour {
     private void SetSpriteWhite()
     {
         // Skips if already white or a restore is pending, so one flash never stacks Invokes.
-        if (playerSpriteColor.material != playerFlashMaterial && !IsInvoking("SetSpriteDefault"))
+        if (playerSpriteColor.sharedMaterial != playerFlashMaterial && !IsInvoking("SetSpriteDefault"))
         {
             canFlash = false;
             playerSpriteColor.material = playerFlashMaterial;
@@ -161,7 +161,7 @@ public class PlayerAnimator_CS : MonoBehaviour {
     {
         // Runs every frame when not flashing, but only swaps materials and schedules ResetCanFlash
         // when still white.
-        if (playerSpriteColor.material != playerDefaultMaterial)
+        if (playerSpriteColor.sharedMaterial != playerDefaultMaterial)
         {
             playerSpriteColor.material = playerDefaultMaterial;
             playerSpriteBw.material = playerDefaultMaterial;

@@ -2356,12 +2356,12 @@ public class PlayerController_CS : MonoBehaviour
         }
         else
         {
-            // Non-box walls closer than 0.021 clear the push flag on this side. Unlike the left
-            // side, canWalkRight is not cleared here.
+            // A non-box wall closer than 0.021 blocks walking right, as on the left side.
             if (distance < 0.02f + horizonatlGap)
             {
                 if (hit.collider.tag != "Box")
                 {
+                    canWalkRight = false;
                     pushingBoxRight = false;
                 }
                 else

@@ -65,7 +65,7 @@ public class PowerManager_CS : MonoBehaviour
 
     public void MoveRight()
     {
-        if (timeSinceLastInput >= stopInputTime)
+        if (ready && timeSinceLastInput >= stopInputTime)
         {
             timeSinceLastInput = 0f;
             selectedPower++;
@@ -83,14 +83,14 @@ public class PowerManager_CS : MonoBehaviour
 
     public void MoveLeft()
     {
-        if (timeSinceLastInput >= stopInputTime)
+        if (ready && timeSinceLastInput >= stopInputTime)
         {
             timeSinceLastInput = 0f;
             selectedPower--;
 
             if (selectedPower < 0)
             {
-                // Wraps backward from 0 to the last power. With powerNumber 0 this gives -1.
+                // Wraps backward from 0 to the last power.
                 selectedPower = powerNumber - 1;
             }
 

@@ -33,7 +33,7 @@ public class StalactiteSprite_CS : MonoBehaviour
 			transform.parent.parent = other.transform;
 			platform.gameObject.layer = other.gameObject.layer;
 
-			AkSoundEngine.SetRTPCValue("player_distance", 10F, this.gameObject);
+			AkSoundEngine.SetRTPCValue("player_distance", 10F, transform.parent.gameObject);
 			AkSoundEngine.PostEvent (soundCrash, transform.parent.gameObject);
 		}
 		if (other.gameObject.layer == LayerMask.NameToLayer ("Enemy") || other.gameObject.tag == "Box") {

@@ -534,6 +534,10 @@ public class ObjectTests : GameTest
         Assert.Equal(Vector2.zero, Get<Rigidbody2D>("BombBaloonRespawnBaloon").velocity);
         Assert.True(Get<CircleCollider2D>("BombBaloonRespawnBomb").enabled);
         Assert.False(Get<Animator>("BombBaloonRespawnBomb").GetBool("Explosion"));
+        // No longer falling: an enemy touching the hanging bomb sets nothing off.
+        Find("SoldierPatrol").transform.position = new Vector3(370f, 3.1f, 0f);
+        Frames(5);
+        Assert.Equal(1, Count("Play_fx_bomb_explode (BombBaloonRespawnBomb)"));
 
         // Armed again: it drops its bomb on a player below.
         Go(369f);

@@ -10,6 +10,9 @@ namespace UnityEngine
 
         public Material material { get; set; }
 
+        /// <summary>The same material: the stand-in makes no per-renderer copies.</summary>
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+
         public int sortingOrder { get; set; }
     }
 
