@@ -1516,7 +1516,7 @@ public class PlayerController_CS : MonoBehaviour
     {
         // Spawned under the player to take its position, then moved to the active map so it does
         // not follow the player.
-        PlayerBurpBullet_CS burcBullet = Instantiate(burpBullet, transform) as PlayerBurpBullet_CS;
+        PlayerBurpBullet_CS burcBullet = Instantiate(burpBullet, transform);
         burcBullet.gameObject.SetActive(true);
         burcBullet.SetBullet(directionRight);
         burcBullet.transform.SetParent(levelController.GetActiveMap());
@@ -1524,7 +1524,7 @@ public class PlayerController_CS : MonoBehaviour
 
     public void BurpEffectArea()
     {
-        Transform burcEffect = Instantiate(burpAreaEffect) as Transform;
+        Transform burcEffect = Instantiate(burpAreaEffect);
         burcEffect.SetParent(transform.parent);
         burcEffect.position = burpAreaEffect.position;
         burcEffect.gameObject.SetActive(true);
@@ -2624,7 +2624,7 @@ public class PlayerController_CS : MonoBehaviour
             GetDamage();
             if (death == false)
             {
-                Transform anim = Instantiate(hitAnimation, transform) as Transform;
+                Transform anim = Instantiate(hitAnimation, transform);
                 anim.localPosition = Vector2.zero;
                 anim.gameObject.SetActive(true);
             }
@@ -2649,7 +2649,7 @@ public class PlayerController_CS : MonoBehaviour
             GetDamage();
             if (death == false)
             {
-                Transform anim = Instantiate(hitAnimation, transform) as Transform;
+                Transform anim = Instantiate(hitAnimation, transform);
                 anim.localPosition = Vector2.zero;
                 anim.gameObject.SetActive(true);
             }
@@ -2672,7 +2672,7 @@ public class PlayerController_CS : MonoBehaviour
 
             if (death == true)
             {
-                Transform anim = Instantiate(hitAnimation, transform) as Transform;
+                Transform anim = Instantiate(hitAnimation, transform);
                 if (hitLeft)
                 {
                     anim.localPosition = new Vector3(0.35f, 0f, 0f);
@@ -3013,7 +3013,7 @@ public class PlayerController_CS : MonoBehaviour
 
         hudManager.SetPowerFill(1f);
 
-        GameObject lightB = Instantiate(lightBlendDimensional,null) as GameObject;
+        GameObject lightB = Instantiate(lightBlendDimensional,null);
         lightB.transform.position = transform.position;
         lightB.SetActive(true);
 

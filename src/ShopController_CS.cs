@@ -196,7 +196,7 @@ public class ShopController_CS : MonoBehaviour
 
         // Forces any running selector fade to finish first, so the fade-out starts from a known
         // alpha.
-        DG.Tweening.DOTween.Complete(selector);
+        DOTween.Complete(selector);
 
         selector.DOFade(0.0f, stopInputTime * 0.5f).SetEase(Ease.OutCirc);
 

@@ -462,7 +462,7 @@ public class ShowScrollController_CS : MonoBehaviour
 					{
 						// The callback runs after selectedShow has been advanced below, so
 						// EndRightMove finds this same item as p == n - 1 under the new selection.
-						items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, stopInputTime).SetEase(Ease.InQuad).OnComplete(new TweenCallback (EndRightMove));
+						items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, stopInputTime).SetEase(Ease.InQuad).OnComplete(EndRightMove);
 					}
 					else
 					{
@@ -532,7 +532,7 @@ public class ShowScrollController_CS : MonoBehaviour
 
                             if (j)
                             {
-                                items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, shortTimeLapseMove).SetEase(Ease.InQuad).OnComplete(new TweenCallback(EndRightMove));
+                                items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, shortTimeLapseMove).SetEase(Ease.InQuad).OnComplete(EndRightMove);
                             }
                             else
                             {
@@ -601,7 +601,7 @@ public class ShowScrollController_CS : MonoBehaviour
 
                             if (j)
                             {
-                                items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, shortTimeLapseMove).SetEase(Ease.InQuad).OnComplete(new TweenCallback(EndRightMove));
+                                items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, shortTimeLapseMove).SetEase(Ease.InQuad).OnComplete(EndRightMove);
                             }
                             else
                             {

@@ -149,7 +149,7 @@ public class Spider_CS : MonoBehaviour
 			dead = true;
 			web.GetComponent<SpriteRenderer> ().DOFade (0f, 0.3f).SetEase (Ease.InOutSine);
 
-			Transform hit = (Transform)Instantiate (enemyHit, transform.parent);
+			Transform hit = Instantiate (enemyHit, transform.parent);
 			float maxY = this.transform.GetComponentInChildren<Collider2D>().bounds.max.y;
 			hit.position = new Vector3 (transform.position.x, maxY, transform.position.z);
 

@@ -37,7 +37,7 @@ public class SpikeGenerator_CS : MonoBehaviour
 
 			float delay = 0;
 			for (int i = 0; i < spikesAmount; i++) {
-				Spike_CS spk = (Spike_CS)Instantiate (spike, this.transform.position, Quaternion.identity);
+				Spike_CS spk = Instantiate (spike, this.transform.position, Quaternion.identity);
 				spk.transform.SetParent (this.transform);
 				// Spikes are 0.31 apart from x = 0.25: the third sits at 0.87.
 				spk.transform.localPosition = new Vector3 (0.25f + (0.31f)*i, 0f, spk.transform.localPosition.z);

@@ -97,7 +97,7 @@ public class Stalactite_CS : MonoBehaviour
 			body.isKinematic = false;
 			fallen = true;
 			this.GetComponent<Rigidbody2D> ().gravityScale = 2f;
-			GameObject c = (GameObject)Instantiate (cloud, transform.parent);
+			GameObject c = Instantiate (cloud, transform.parent);
 			// The dust cloud is placed at the sprite's offset from the body, not at the body
 			// pivot.
 			c.transform.position = transform.position + sprite.transform.localPosition;
