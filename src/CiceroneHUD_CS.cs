@@ -253,8 +253,7 @@ public class CiceroneHUD_CS : MonoBehaviour
             levelControl.StopTutorial();
             StopTutorial();
 
-            int messagePart = index;
-            SoundManager_CS.Instance.TutorialSoundEvent(SceneManager.GetActiveScene().name + "_Part_" + messagePart);
+            SoundManager_CS.Instance.TutorialSoundEvent(SceneManager.GetActiveScene().name + "_Part_" + index);
         }
     }
 

@@ -189,8 +189,6 @@ public class EnemyCrow_CS : MonoBehaviour {
 
             enemySprite.GetComponent<Animator>().SetBool("attack", true);
 
-            Vector3 lastSeen = playerController.transform.position;
-
             if (!IsInvoking("AttackStart")) {
                 // The bird is removed 5 seconds after AttackEnd fires, 1.85 seconds into the
                 // attack.

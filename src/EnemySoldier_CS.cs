@@ -467,10 +467,6 @@ public class EnemySoldier_CS : MonoBehaviour
     void CheckCollision()
     {
 
-        Vector3 leftCenterLocal = this.transform.TransformPoint(this.leftCenterLocal);
-        Vector3 rightCenterLocal = this.transform.TransformPoint(this.rightCenterLocal);
-
-        Vector3 bottomCenterLocal = this.transform.TransformPoint(this.bottomCenterLocal);
         Vector3 topCenterLocal = this.transform.TransformPoint(this.topCenterLocal);
 
         Vector3 topLeftLocal = this.transform.TransformPoint(this.topLeftLocal);

@@ -175,7 +175,7 @@ public class PlayerController_CS : MonoBehaviour
 
         GameObject[] checkPointVector = GameObject.FindGameObjectsWithTag("Checkpoint");
 
-        Checkpoint_CS checkPoint = null, checkPoint1 = null;
+        Checkpoint_CS checkPoint = null;
         for (int i = 0; i < checkPointVector.Length; i++)
         {
             if (checkPointIndex == checkPointVector[i].GetComponent<Checkpoint_CS>().index)
@@ -384,7 +384,7 @@ public class PlayerController_CS : MonoBehaviour
                             {
                                 playerBody.isKinematic = true;
                                 onLadder = true;
-                                playerBody.transform.position = new Vector3(ladderCollider.transform.position.x, playerBody.transform.position.y, playerBody.transform.position.z); ;
+                                playerBody.transform.position = new Vector3(ladderCollider.transform.position.x, playerBody.transform.position.y, playerBody.transform.position.z);
                             }
                         }
 
@@ -458,7 +458,7 @@ public class PlayerController_CS : MonoBehaviour
                         {
                             velocity.y = +2.0f;
                             velocity.x = 0;
-                            onLadder = true; ;
+                            onLadder = true;
                             playerAnimator.SetLadderMove(true);
                         }
                         else
@@ -1774,10 +1774,6 @@ public class PlayerController_CS : MonoBehaviour
                                 if (colliderOverlap[i].transform.position.x > transform.position.x)
                                 {
 
-
-                                    float dist_x = Mathf.Abs(colliderOverlap[i].transform.position.x - transform.position.x);
-                                    float dist_y = Mathf.Abs(colliderOverlap[i].transform.position.y - transform.position.y);
-
                                     // Only targets in front of the player, by facing, are hit.
                                     // They receive the player's position.
                                     colliderOverlap[i].SendMessage("Hit", (Vector2)transform.position, SendMessageOptions.DontRequireReceiver);
@@ -1789,10 +1785,6 @@ public class PlayerController_CS : MonoBehaviour
                                 {
                                     if (colliderOverlap[i].transform.position.x < transform.position.x)
                                     {
-
-
-                                        float dist_x = Mathf.Abs(colliderOverlap[i].transform.position.x - transform.position.x);
-                                        float dist_y = Mathf.Abs(colliderOverlap[i].transform.position.y - transform.position.y);
 
                                         colliderOverlap[i].SendMessage("Hit", (Vector2)transform.position, SendMessageOptions.DontRequireReceiver);
                                     }
@@ -2036,7 +2028,7 @@ public class PlayerController_CS : MonoBehaviour
         onGroundIce = false;
         falling = false;
 
-        btmLeftLocal = Vector3.zero; ;
+        btmLeftLocal = Vector3.zero;
         btmRightLocal = Vector3.zero;
         btmCenterLocal = new Vector2(0f, (btm + verticalGap));
         if (directionRight)
