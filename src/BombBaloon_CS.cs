@@ -37,19 +37,19 @@ public class BombBaloon_CS : MonoBehaviour
         {
             // Two rays 30 units down, one unit to each side of the centre; both must hit
             // something, and one must hit the Player, before the bomb drops.
-            Vector2 positionLeft = new Vector2(transform.position.x + 1f, transform.position.y);
-            Vector2 directionLeft = new Vector2(0f, -1f);
-            RaycastHit2D hitLeft = Physics2D.Raycast(positionLeft, directionLeft, 30f, raycastLayerMask);
-            Debug.DrawLine(positionLeft, hitLeft.point);
-
-            Vector2 positionRight = new Vector2(transform.position.x - 1f, transform.position.y);
+            Vector2 positionRight = new Vector2(transform.position.x + 1f, transform.position.y);
             Vector2 directionRight = new Vector2(0f, -1f);
             RaycastHit2D hitRight = Physics2D.Raycast(positionRight, directionRight, 30f, raycastLayerMask);
             Debug.DrawLine(positionRight, hitRight.point);
 
-            if (hitLeft.collider != null && hitRight.collider != null)
+            Vector2 positionLeft = new Vector2(transform.position.x - 1f, transform.position.y);
+            Vector2 directionLeft = new Vector2(0f, -1f);
+            RaycastHit2D hitLeft = Physics2D.Raycast(positionLeft, directionLeft, 30f, raycastLayerMask);
+            Debug.DrawLine(positionLeft, hitLeft.point);
+
+            if (hitRight.collider != null && hitLeft.collider != null)
             {
-                if (hitLeft.collider.tag == "Player" || hitRight.collider.tag == "Player")
+                if (hitRight.collider.tag == "Player" || hitLeft.collider.tag == "Player")
                 {
                     Fall();
                 }

@@ -185,10 +185,10 @@ public class CameraSmoothFollowPlayer_CS : MonoBehaviour
         {
             // Until SetPlayer runs, the camera looks for an object named "Player" every step and
             // sets itself up on it as SetPlayer does.
-            GameObject newPlayerController = GameObject.Find("Player");
-            if (newPlayerController != null)
+            GameObject playerObject = GameObject.Find("Player");
+            if (playerObject != null)
             {
-                SetPlayer(newPlayerController.GetComponent<PlayerController_CS>());
+                SetPlayer(playerObject.GetComponent<PlayerController_CS>());
             }
         }
     }

@@ -118,8 +118,8 @@ public class Coin_CS : MonoBehaviour {
         getted = true;
 
         if(alreadyGetted || alreadyGettedCheckpoint) {
-            ParticleSystem main = particles.GetComponentInChildren<ParticleSystem>();
-            ParticleSystem.MainModule mainModule = main.main;
+            ParticleSystem particleSystem = particles.GetComponentInChildren<ParticleSystem>();
+            ParticleSystem.MainModule mainModule = particleSystem.main;
             mainModule.startColor = new ParticleSystem.MinMaxGradient(new Color(1, 1, 1, 0.5f));
         }
 

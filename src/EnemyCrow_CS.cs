@@ -72,13 +72,13 @@ public class EnemyCrow_CS : MonoBehaviour {
     void Update() {
         // Three upward rays from both edges and the centre of the collider detect a player above
         // the bird, so a stomp can be told from a side hit.
-        RaycastHit2D hitLeft = Physics2D.Raycast(new Vector2(transform.position.x + collSizeX * 0.5f, transform.position.y), new Vector2(0, 1),
+        RaycastHit2D hitRight = Physics2D.Raycast(new Vector2(transform.position.x + collSizeX * 0.5f, transform.position.y), new Vector2(0, 1),
                                                  30.0f, raycastLayerMask);
-        Debug.DrawLine(new Vector2(transform.position.x + collSizeX * 0.5f, transform.position.y), hitLeft.point);
+        Debug.DrawLine(new Vector2(transform.position.x + collSizeX * 0.5f, transform.position.y), hitRight.point);
 
-        RaycastHit2D hitRight = Physics2D.Raycast(new Vector2(transform.position.x - collSizeX * 0.5f, transform.position.y), new Vector2(0, 1), 30.0f,
+        RaycastHit2D hitLeft = Physics2D.Raycast(new Vector2(transform.position.x - collSizeX * 0.5f, transform.position.y), new Vector2(0, 1), 30.0f,
                                                    raycastLayerMask);
-        Debug.DrawLine(new Vector2(transform.position.x - collSizeX * 0.5f, transform.position.y), hitRight.point);
+        Debug.DrawLine(new Vector2(transform.position.x - collSizeX * 0.5f, transform.position.y), hitLeft.point);
 
         RaycastHit2D hitMiddle = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y), new Vector2(0, 1), 30.0f,
                                                    raycastLayerMask);
@@ -86,16 +86,16 @@ public class EnemyCrow_CS : MonoBehaviour {
 
         // Recomputed every frame, so it reflects only where the player stands right now.
         playerOnTop = false;
-        if (hitLeft.collider != null || hitRight.collider != null || hitMiddle.collider != null) {
-            if (hitLeft.collider != null && hitLeft.collider.tag == "Player") {
+        if (hitRight.collider != null || hitLeft.collider != null || hitMiddle.collider != null) {
+            if (hitRight.collider != null && hitRight.collider.tag == "Player") {
                 // The player counts as on top only if its lowest point is above the bird's pivot.
-                if (hitLeft.collider.bounds.min.y > transform.position.y) {
+                if (hitRight.collider.bounds.min.y > transform.position.y) {
                     playerOnTop = true;
                 }
             }
 
-            if (hitRight.collider != null && hitRight.collider.tag == "Player") {
-                if (hitRight.collider.bounds.min.y > transform.position.y) {
+            if (hitLeft.collider != null && hitLeft.collider.tag == "Player") {
+                if (hitLeft.collider.bounds.min.y > transform.position.y) {
                     playerOnTop = true;
                 }
             }

@@ -467,13 +467,13 @@ public class EnemySoldier_CS : MonoBehaviour
     void CheckCollision()
     {
 
-        Vector3 topCenterLocal = this.transform.TransformPoint(this.topCenterLocal);
+        Vector3 topCenterWorld = this.transform.TransformPoint(this.topCenterLocal);
 
-        Vector3 topLeftLocal = this.transform.TransformPoint(this.topLeftLocal);
-        Vector3 topRightLocal = this.transform.TransformPoint(this.topRightLocal);
+        Vector3 topLeftWorld = this.transform.TransformPoint(this.topLeftLocal);
+        Vector3 topRightWorld = this.transform.TransformPoint(this.topRightLocal);
 
-        Vector3 btmLeftLocal = this.transform.TransformPoint(this.btmLeftLocal);
-        Vector3 btmRightLocal = this.transform.TransformPoint(this.btmRightLocal);
+        Vector3 btmLeftWorld = this.transform.TransformPoint(this.btmLeftLocal);
+        Vector3 btmRightWorld = this.transform.TransformPoint(this.btmRightLocal);
 
 
         RaycastHit2D frontRaycastTop;
@@ -494,23 +494,23 @@ public class EnemySoldier_CS : MonoBehaviour
         backRaycastBottom = Physics2D.Raycast(new Vector2(this.transform.position.x, this.transform.position.y - 0.4f), new Vector2(1, 0), 40, raycastLayerMask);
 
 
-        RaycastHit2D topCenter = Physics2D.Raycast(topCenterLocal, new Vector2(0, 1), 10, raycastLayerMask);
-        Debug.DrawLine(topCenterLocal, topCenter.point);
+        RaycastHit2D topCenter = Physics2D.Raycast(topCenterWorld, new Vector2(0, 1), 10, raycastLayerMask);
+        Debug.DrawLine(topCenterWorld, topCenter.point);
 
-        RaycastHit2D topRight = Physics2D.Raycast(topRightLocal, new Vector2(0, 1), 10, raycastLayerMask);
-        Debug.DrawLine(topRightLocal, topRight.point);
+        RaycastHit2D topRight = Physics2D.Raycast(topRightWorld, new Vector2(0, 1), 10, raycastLayerMask);
+        Debug.DrawLine(topRightWorld, topRight.point);
 
-        RaycastHit2D topLeft = Physics2D.Raycast(topLeftLocal, new Vector2(0, 1), 10, raycastLayerMask);
-        Debug.DrawLine(topLeftLocal, topLeft.point);
+        RaycastHit2D topLeft = Physics2D.Raycast(topLeftWorld, new Vector2(0, 1), 10, raycastLayerMask);
+        Debug.DrawLine(topLeftWorld, topLeft.point);
 
         // The downward rays start beyond the box corners, offset by horizonatlGap. A distance
         // above 0.2 means there is no floor just ahead, so a ledge triggers the same turn-around
         // pause as a wall.
-        RaycastHit2D btmLeft = Physics2D.Raycast(btmLeftLocal, new Vector2(0, -1), 10, raycastLayerMask);
-        Debug.DrawLine(btmLeftLocal, btmLeft.point);
+        RaycastHit2D btmLeft = Physics2D.Raycast(btmLeftWorld, new Vector2(0, -1), 10, raycastLayerMask);
+        Debug.DrawLine(btmLeftWorld, btmLeft.point);
 
-        RaycastHit2D btmRight = Physics2D.Raycast(btmRightLocal, new Vector2(0, -1), 10, raycastLayerMask);
-        Debug.DrawLine(btmRightLocal, btmRight.point);
+        RaycastHit2D btmRight = Physics2D.Raycast(btmRightWorld, new Vector2(0, -1), 10, raycastLayerMask);
+        Debug.DrawLine(btmRightWorld, btmRight.point);
 
 
         if (topCenter.collider != null)
@@ -1076,13 +1076,13 @@ public class EnemySoldier_CS : MonoBehaviour
     {
         if (death == false && stunned == false)
         {
-            Vector3 leftCenterLocal = this.transform.TransformPoint(this.leftCenterLocal);
-            Vector3 rightCenterLocal = this.transform.TransformPoint(this.rightCenterLocal);
+            Vector3 leftCenterWorld = this.transform.TransformPoint(this.leftCenterLocal);
+            Vector3 rightCenterWorld = this.transform.TransformPoint(this.rightCenterLocal);
 
             RaycastHit2D raycastLeft = Physics2D.Raycast(transform.position, new Vector2(-1, 0), 10, raycastLayerMask);
-            Debug.DrawLine(leftCenterLocal, raycastLeft.point);
+            Debug.DrawLine(leftCenterWorld, raycastLeft.point);
             RaycastHit2D raycastRight = Physics2D.Raycast(transform.position, new Vector2(1, 0), 10, raycastLayerMask);
-            Debug.DrawLine(rightCenterLocal, raycastRight.point);
+            Debug.DrawLine(rightCenterWorld, raycastRight.point);
 
             if (directionRight == true)
             {

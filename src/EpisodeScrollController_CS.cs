@@ -266,7 +266,7 @@ public class EpisodeScrollController_CS : MonoBehaviour
                     }
                     items[i].GetComponent<RectTransform>().DOAnchorPos(targets[relativeIdx].anchoredPosition, stopInputTime).SetEase(Ease.InOutSine);
 
-                    // Marks the item that becomes selected, previousIndex wrapped. For example,
+                    // Marks the item that becomes selected, (selectedEpisode - 1) wrapped. For example,
                     // with 5 items and selection 0, item 4 is selected.
                     if (i != (selectedEpisode - 1 + items.Length) % items.Length)
                     {

@@ -10,7 +10,7 @@ public class LaserCamera_CS : MonoBehaviour {
 
 	private PlayerController_CS playerController;
 
-	private LineRenderer laserTarget;
+	private LineRenderer laserLine;
 	private Vector2 laserDirection;
 
 	public bool directionRight = true;
@@ -53,7 +53,7 @@ public class LaserCamera_CS : MonoBehaviour {
 	void Start ()
 	{
 		cameraAnimator = GetComponentInChildren<Animator>();
-		laserTarget = GetComponentInChildren<LineRenderer>();
+		laserLine = GetComponentInChildren<LineRenderer>();
 
 		// Mono-direction cameras never flip. They snap back to one edge and sweep across again.
 		if (directionRight == true && monoDirection == true)
@@ -84,36 +84,36 @@ public class LaserCamera_CS : MonoBehaviour {
 
 		// Resting width of the beam. While firing it flickers between 0.2 and 0.3.
 		laserStartSize = 0.13f;
-		laserStartColor = laserTarget.startColor;
+		laserStartColor = laserLine.startColor;
 	}
 
 	void FixedUpdate()
 	{
 		if (!stunned)
 		{
-			laserTarget.gameObject.SetActive(true);
+			laserLine.gameObject.SetActive(true);
 			Target();
 
 			if (!firing)
 			{
-				laserTarget.startWidth = laserStartSize;
-				laserTarget.endWidth = laserStartSize;
-				laserTarget.startColor = laserStartColor;
-				laserTarget.endColor = laserStartColor;
+				laserLine.startWidth = laserStartSize;
+				laserLine.endWidth = laserStartSize;
+				laserLine.startColor = laserStartColor;
+				laserLine.endColor = laserStartColor;
 			}
 			else
 			{
 				float power = Random.Range(0.2f, 0.3f);
-				laserTarget.startWidth = power;
-				laserTarget.endWidth = power;
+				laserLine.startWidth = power;
+				laserLine.endWidth = power;
 				float light = Random.Range(0.4f, 1f);
-				laserTarget.startColor = new Color(light, light, light);
-				laserTarget.endColor = new Color(light, light, light);
+				laserLine.startColor = new Color(light, light, light);
+				laserLine.endColor = new Color(light, light, light);
 			}
 		}
 		else
 		{
-			laserTarget.gameObject.SetActive(false);
+			laserLine.gameObject.SetActive(false);
 		}
 	}
 
@@ -123,7 +123,7 @@ public class LaserCamera_CS : MonoBehaviour {
 		{
 			if (playerController != null)
 			{
-				Vector2 nLaserDirection = playerController.transform.position - laserTarget.transform.position;
+				Vector2 nLaserDirection = playerController.transform.position - laserLine.transform.position;
 				nLaserDirection.Normalize();
 
 				// Tracking only accepts directions that point clearly downward, so the beam cannot
@@ -177,8 +177,8 @@ public class LaserCamera_CS : MonoBehaviour {
 		// The visible beam uses the first mask, and player detection uses the second. If the first
 		// ray hits nothing, hit.point is the origin.
 		RaycastHit2D hit = Physics2D.Raycast(laserStartPoint.position, laserDirection, 50, raycastLayerMask);
-		laserTarget.SetPosition(0, laserStartPoint.transform.InverseTransformPoint(laserStartPoint.position));
-		laserTarget.SetPosition(1, laserStartPoint.transform.InverseTransformPoint(hit.point));
+		laserLine.SetPosition(0, laserStartPoint.transform.InverseTransformPoint(laserStartPoint.position));
+		laserLine.SetPosition(1, laserStartPoint.transform.InverseTransformPoint(hit.point));
 
 		RaycastHit2D hit_2 = Physics2D.Raycast(laserStartPoint.position, laserDirection, 50, raycastLayerMask_2);
 

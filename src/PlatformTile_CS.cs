@@ -22,7 +22,7 @@ public class PlatformTile_CS : MonoBehaviour {
     private bool fallen = false;
     private float timer = 0f;
     private float timerOff = 0f;
-    private float fallSpeed = 0f;
+    private float timeSinceFall = 0f;
     private float timeToFall = 0.7f;
     private float timeRestoreShort = 1.2f;
     private float timeRestoreFallen = 4f;
@@ -51,9 +51,9 @@ public class PlatformTile_CS : MonoBehaviour {
             if (fallen)
             {
                 // Counts time since falling; after timeRestoreFallen (4 s) the tile comes back.
-                fallSpeed += Time.deltaTime;
+                timeSinceFall += Time.deltaTime;
 
-                if (fallSpeed >= timeRestoreFallen)
+                if (timeSinceFall >= timeRestoreFallen)
                 {
                     fallen = false;
 
@@ -209,7 +209,7 @@ public class PlatformTile_CS : MonoBehaviour {
             GetComponent<EdgeCollider2D>().enabled = false;
             GetComponent<PlatformEffector2D>().enabled = false;
             sprite.DOFade(0f, fadingTime).SetEase(Ease.InOutSine);
-            fallSpeed = 0f;
+            timeSinceFall = 0f;
             preFalling = false;
 
             // Particles are moved to the parent so they stay put when the tile is moved or reset.

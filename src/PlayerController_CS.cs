@@ -1516,18 +1516,18 @@ public class PlayerController_CS : MonoBehaviour
     {
         // Spawned under the player to take its position, then moved to the active map so it does
         // not follow the player.
-        PlayerBurpBullet_CS burcBullet = Instantiate(burpBullet, transform);
-        burcBullet.gameObject.SetActive(true);
-        burcBullet.SetBullet(directionRight);
-        burcBullet.transform.SetParent(levelController.GetActiveMap());
+        PlayerBurpBullet_CS bullet = Instantiate(burpBullet, transform);
+        bullet.gameObject.SetActive(true);
+        bullet.SetBullet(directionRight);
+        bullet.transform.SetParent(levelController.GetActiveMap());
     }
 
     public void BurpEffectArea()
     {
-        Transform burcEffect = Instantiate(burpAreaEffect);
-        burcEffect.SetParent(transform.parent);
-        burcEffect.position = burpAreaEffect.position;
-        burcEffect.gameObject.SetActive(true);
+        Transform areaEffect = Instantiate(burpAreaEffect);
+        areaEffect.SetParent(transform.parent);
+        areaEffect.position = burpAreaEffect.position;
+        areaEffect.gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -1759,15 +1759,14 @@ public class PlayerController_CS : MonoBehaviour
 
 
                         Vector3 objPos = colliderOverlap[i].transform.position;
-                        // Despite the names, objTop is the lower edge and playerTop the player's
-                        // lower edge. The test is a plain vertical-overlap check between the
+                        // The test is a plain vertical-overlap check between the
                         // target and the player.
-                        float objTop = objPos.y - colliderOverlap[i].bounds.extents.y;
-                        float objBtm = objPos.y + colliderOverlap[i].bounds.extents.y;
-                        float playerTop = playerCollider.transform.position.y - playerCollider.bounds.extents.y;
-                        float playerBtm = playerCollider.transform.position.y + playerCollider.bounds.extents.y;
+                        float objBtm = objPos.y - colliderOverlap[i].bounds.extents.y;
+                        float objTop = objPos.y + colliderOverlap[i].bounds.extents.y;
+                        float playerBtm = playerCollider.transform.position.y - playerCollider.bounds.extents.y;
+                        float playerTop = playerCollider.transform.position.y + playerCollider.bounds.extents.y;
 
-                        if (objTop <= playerBtm && objBtm >= playerTop)
+                        if (objBtm <= playerTop && objTop >= playerBtm)
                         {
                             if (directionRight)
                             {

@@ -270,12 +270,12 @@ public class ShopController_CS : MonoBehaviour
                         if (idx > (items.Length - 1))
                             idx = idx - items.Length;
 
-                        bool booliano = false;
+                        bool isWrappingItem = false;
 
                         if (idx == 0)
-                            booliano = true;
+                            isWrappingItem = true;
 
-                        if (booliano)
+                        if (isWrappingItem)
                         {
                             items[i].GetComponent<RectTransform>().anchoredPosition = targets[targets.Length - 1].GetComponent<RectTransform>().anchoredPosition;
                         }
@@ -354,12 +354,12 @@ public class ShopController_CS : MonoBehaviour
                                     if (idx > (items.Length - 1))
                                         idx = idx - items.Length;
 
-                                    bool booliano = false;
+                                    bool isWrappingItem = false;
 
                                     if (idx == 0)
-                                        booliano = true;
+                                        isWrappingItem = true;
 
-                                    if (booliano)
+                                    if (isWrappingItem)
                                     {
                                         items[i].GetComponent<RectTransform>().anchoredPosition = targets[targets.Length - 1].GetComponent<RectTransform>().anchoredPosition;
                                     }
@@ -433,12 +433,12 @@ public class ShopController_CS : MonoBehaviour
                                     if (idx > (items.Length - 1))
                                         idx = idx - items.Length;
 
-                                    bool booliano = false;
+                                    bool isWrappingItem = false;
 
                                     if (idx == 0)
-                                        booliano = true;
+                                        isWrappingItem = true;
 
-                                    if (booliano)
+                                    if (isWrappingItem)
                                     {
                                         items[i].GetComponent<RectTransform>().anchoredPosition = targets[targets.Length - 1].GetComponent<RectTransform>().anchoredPosition;
                                     }
@@ -520,12 +520,12 @@ public class ShopController_CS : MonoBehaviour
                         if (idx > (items.Length - 1))
                             idx = idx - items.Length;
 
-                        bool booliano = false;
+                        bool isWrappingItem = false;
 
                         if (idx == (items.Length - 1))
-                            booliano = true;
+                            isWrappingItem = true;
 
-                        if (booliano)
+                        if (isWrappingItem)
                         {
                             // The wrapping item slides off to the parking spot first. EndRightMove
                             // then moves it to its resting place.
@@ -608,12 +608,12 @@ public class ShopController_CS : MonoBehaviour
                                     if (idx > (items.Length - 1))
                                         idx = idx - items.Length;
 
-                                    bool booliano = false;
+                                    bool isWrappingItem = false;
 
                                     if (idx == (items.Length - 1))
-                                        booliano = true;
+                                        isWrappingItem = true;
 
-                                    if (booliano)
+                                    if (isWrappingItem)
                                     {
                                         items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, shortTimeLapseMove).SetEase(Ease.OutCirc).OnComplete(EndRightMove);
                                     }
@@ -688,12 +688,12 @@ public class ShopController_CS : MonoBehaviour
                                     if (idx > (items.Length - 1))
                                         idx = idx - items.Length;
 
-                                    bool booliano = false;
+                                    bool isWrappingItem = false;
 
                                     if (idx == (items.Length - 1))
-                                        booliano = true;
+                                        isWrappingItem = true;
 
-                                    if (booliano)
+                                    if (isWrappingItem)
                                     {
                                         items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, shortTimeLapseMove).SetEase(Ease.OutCirc).OnComplete(EndRightMove);
                                     }
@@ -783,12 +783,12 @@ public class ShopController_CS : MonoBehaviour
             if (idx > (items.Length - 1))
                 idx = idx - items.Length;
 
-            bool booliano = false;
+            bool isWrappingItem = false;
 
             if (idx == (items.Length - 1))
-                booliano = true;
+                isWrappingItem = true;
 
-            if (booliano)
+            if (isWrappingItem)
             {
                 items[i].GetComponent<RectTransform>().anchoredPosition = targets[targets.Length - 2].GetComponent<RectTransform>().anchoredPosition;
             }

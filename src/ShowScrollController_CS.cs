@@ -225,13 +225,13 @@ public class ShowScrollController_CS : MonoBehaviour
 						p -= items.Length;
 					}
 
-					bool j = false;
+					bool isWrappingItem = false;
 					if (p == 0)
 					{
-						j = true;
+						isWrappingItem = true;
 					}
 
-					if (j)
+					if (isWrappingItem)
 					{
 						items[i].GetComponent<RectTransform>().anchoredPosition = targets[targets.Length - 1].GetComponent<RectTransform>().anchoredPosition;
 					}
@@ -298,13 +298,13 @@ public class ShowScrollController_CS : MonoBehaviour
                                 p -= items.Length;
                             }
 
-                            bool j = false;
+                            bool isWrappingItem = false;
                             if (p == 0)
                             {
-                                j = true;
+                                isWrappingItem = true;
                             }
 
-                            if (j)
+                            if (isWrappingItem)
                             {
                                 items[i].GetComponent<RectTransform>().anchoredPosition = targets[targets.Length - 1].GetComponent<RectTransform>().anchoredPosition;
                             }
@@ -372,13 +372,13 @@ public class ShowScrollController_CS : MonoBehaviour
 								p -= items.Length;
 							}
 
-							bool j = false;
+							bool isWrappingItem = false;
 							if (p == 0)
 							{
-								j = true;
+								isWrappingItem = true;
 							}
 
-							if (j)
+							if (isWrappingItem)
 							{
 								items[i].GetComponent<RectTransform>().anchoredPosition = targets[targets.Length - 1].GetComponent<RectTransform>().anchoredPosition;
 							}
@@ -452,13 +452,13 @@ public class ShowScrollController_CS : MonoBehaviour
 						p -= items.Length;
 					}
 
-					bool j = false;
+					bool isWrappingItem = false;
 					if (p == (items.Length - 1))
 					{
-						j = true;
+						isWrappingItem = true;
 					}
 
-					if (j)
+					if (isWrappingItem)
 					{
 						// The callback runs after selectedShow has been advanced below, so
 						// EndRightMove finds this same item as p == n - 1 under the new selection.
@@ -524,13 +524,13 @@ public class ShowScrollController_CS : MonoBehaviour
                                 p -= items.Length;
                             }
 
-                            bool j = false;
+                            bool isWrappingItem = false;
                             if (p == (items.Length - 1))
                             {
-                                j = true;
+                                isWrappingItem = true;
                             }
 
-                            if (j)
+                            if (isWrappingItem)
                             {
                                 items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, shortTimeLapseMove).SetEase(Ease.InQuad).OnComplete(EndRightMove);
                             }
@@ -549,7 +549,7 @@ public class ShowScrollController_CS : MonoBehaviour
                                 items[i].setSelected(true);
                             }
 
-                            Debug.Log("idx " + i + " going to " + p + " first = " + j);
+                            Debug.Log("idx " + i + " going to " + p + " first = " + isWrappingItem);
                         }
 
                         selectedShow = (selectedShow + 1);
@@ -593,13 +593,13 @@ public class ShowScrollController_CS : MonoBehaviour
                                 p -= items.Length;
                             }
 
-                            bool j = false;
+                            bool isWrappingItem = false;
                             if (p == (items.Length - 1))
                             {
-                                j = true;
+                                isWrappingItem = true;
                             }
 
-                            if (j)
+                            if (isWrappingItem)
                             {
                                 items[i].GetComponent<RectTransform>().DOAnchorPos(targets[targets.Length - 1].anchoredPosition, shortTimeLapseMove).SetEase(Ease.InQuad).OnComplete(EndRightMove);
                             }
@@ -678,13 +678,13 @@ public class ShowScrollController_CS : MonoBehaviour
 				p -= items.Length;
 			}
 
-			bool j = false;
+			bool isWrappingItem = false;
 			if (p == (items.Length - 1))
 			{
-				j = true;
+				isWrappingItem = true;
 			}
 
-			if (j)
+			if (isWrappingItem)
 			{
 				items[i].GetComponent<RectTransform>().anchoredPosition = targets[targets.Length - 2].GetComponent<RectTransform>().anchoredPosition;
 			}
